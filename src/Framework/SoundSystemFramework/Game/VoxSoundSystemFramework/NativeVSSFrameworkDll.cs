@@ -1,0 +1,6 @@
+namespace Ixtarex.VSS
+{
+	public class NativeVSSFrameworkDll
+	{
+	}
+}

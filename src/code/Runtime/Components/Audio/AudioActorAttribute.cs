@@ -1,0 +1,9 @@
+using System;
+
+namespace Ixtarex.VSS
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public class AudioActorAttribute : Attribute
+    {
+    }
+}
