@@ -92,6 +92,7 @@ namespace Ixtarex.VSS
                 {
                     World.Context.Post(_ =>
                     {
+                        UnloadBank();
                         LoadBank(); // this will take care of resetting and reappling the bank
                     }, null);
                 }
