@@ -117,6 +117,7 @@ namespace Ixtarex.Engine
             m_systems[typeof(PerformanceOptionSystem)] = new PerformanceOptionSystem();
             m_world = new World(headless);
             Settings = new GameObject(m_world, "Settings");
+            m_world.Add(Settings);
             m_world.Start();
         }
 

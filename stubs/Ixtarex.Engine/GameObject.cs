@@ -24,19 +24,20 @@ namespace Ixtarex.Engine
             get { return m_components; }
         }
 
+        internal bool Added { get; set; }
+
         /// <summary>
-        /// Makes the object in its world; the world brings its components up.
+        /// Makes the object in its world; <see cref="World.Add"/> then brings its components up.
         /// </summary>
         public GameObject(World world, string name)
         {
             Name = name;
             World = world;
-            world.Add(this);
         }
 
         /// <summary>
-        /// Adds a component, created, activated and started at once when the world runs. A component marked
-        /// [KeepInHeadlessMode(false)] is not added in a headless world: null is returned.
+        /// Adds a component, created, activated and started at once when the object is in a running world. A
+        /// component marked [KeepInHeadlessMode(false)] is not added in a headless world: null is returned.
         /// </summary>
         public T AddComponent<T>(T component) where T : Component
         {
@@ -48,7 +49,7 @@ namespace Ixtarex.Engine
 
             component.GameObject = this;
             m_components.Add(component);
-            if (World.Running)
+            if (Added && World.Running)
             {
                 World.BringUp(new Component[] { component });
             }

@@ -117,8 +117,12 @@ namespace Ixtarex.Engine
             return GameApplication.Instance.GetSystem<T>();
         }
 
-        internal void Add(GameObject gameObject)
+        /// <summary>
+        /// Adds the object; when the world runs, its components are created, activated and started at once.
+        /// </summary>
+        public void Add(GameObject gameObject)
         {
+            gameObject.Added = true;
             m_objects.Add(gameObject);
             if (Running)
             {
