@@ -18,6 +18,7 @@
 
 enum { LOG_DEBUG = 0, LOG_INFO, LOG_WARNING, LOG_ERROR, LOG_FATAL };
 enum { KIND_BANK, KIND_CONTEXT, KIND_ACTOR, KIND_LISTENER };
+static const char *const s_kindNames[] = { "bank", "context", "actor", "listener" };
 
 typedef void (*LogFunc)(const char *tag, int level, const char *message);
 typedef void *(*OpenFileFunc)(const char *name, int mode);
@@ -165,8 +166,8 @@ static void free_entries(Entry *entry)
     }
 }
 
-/* Forgets the object, and with a context every object in it. */
-static int forget(uint64_t id, int kind)
+/* Forgets the object, and with a context every object in it; an unknown one is reported as a failure. */
+static void forget(const char *call, uint64_t id, int kind)
 {
     int found = 0;
     for (Object **link = &s_objects; *link;)
@@ -185,7 +186,14 @@ static int forget(uint64_t id, int kind)
             link = &object->next;
         }
     }
-    return found;
+    if (found)
+    {
+        report(LOG_DEBUG, "%s(%llu)", call, (unsigned long long)id);
+    }
+    else
+    {
+        report(LOG_ERROR, "%s(%llu): unknown %s", call, (unsigned long long)id, s_kindNames[kind]);
+    }
 }
 
 static Entry *entry(Entry **list, const char *name, int create)
@@ -208,22 +216,13 @@ static Entry *entry(Entry **list, const char *name, int create)
     return item;
 }
 
-static Object *actor(const char *call, uint64_t id)
+/* The object of that id and kind; an unknown one is reported as a failure of the call. */
+static Object *known(const char *call, uint64_t id, int kind)
 {
-    Object *object = find(id, KIND_ACTOR);
+    Object *object = find(id, kind);
     if (!object)
     {
-        report(LOG_ERROR, "%s: unknown actor %llu", call, (unsigned long long)id);
-    }
-    return object;
-}
-
-static Object *listener(const char *call, uint64_t id)
-{
-    Object *object = find(id, KIND_LISTENER);
-    if (!object)
-    {
-        report(LOG_ERROR, "%s: unknown listener %llu", call, (unsigned long long)id);
+        report(LOG_ERROR, "%s: unknown %s %llu", call, s_kindNames[kind], (unsigned long long)id);
     }
     return object;
 }
@@ -450,14 +449,7 @@ EXPORT uint32_t VoxSoundSystemFramework_LoadDataBank(const char *path)
 
 EXPORT void VoxSoundSystemFramework_UnloadDataBank(uint32_t bank)
 {
-    if (forget(bank, KIND_BANK))
-    {
-        report(LOG_DEBUG, "UnloadDataBank(%u)", bank);
-    }
-    else
-    {
-        report(LOG_ERROR, "UnloadDataBank(%u): unknown bank", bank);
-    }
+    forget("UnloadDataBank", bank, KIND_BANK);
 }
 
 EXPORT int VoxSoundSystemFramework_CreateContext_private(uint64_t *outContext, uint64_t *outGlobalActor)
@@ -475,14 +467,7 @@ EXPORT int VoxSoundSystemFramework_CreateContext_private(uint64_t *outContext, u
 
 EXPORT void VoxSoundSystemFramework_DestroyContext_private(uint64_t context)
 {
-    if (forget(context, KIND_CONTEXT))
-    {
-        report(LOG_DEBUG, "DestroyContext(%llu)", (unsigned long long)context);
-    }
-    else
-    {
-        report(LOG_ERROR, "DestroyContext(%llu): unknown context", (unsigned long long)context);
-    }
+    forget("DestroyContext", context, KIND_CONTEXT);
 }
 
 static uint64_t create_actor(const char *call, const char *templateGuid, uint64_t context)
@@ -511,19 +496,13 @@ EXPORT uint64_t VoxSoundSystemFramework_CreateActor0(const char *templateGuid, u
 
 EXPORT void VoxSoundSystemFramework_DestroyActor(uint64_t id)
 {
-    if (forget(id, KIND_ACTOR))
-    {
-        report(LOG_DEBUG, "DestroyActor(%llu)", (unsigned long long)id);
-    }
-    else
-    {
-        report(LOG_ERROR, "DestroyActor(%llu): unknown actor", (unsigned long long)id);
-    }
+    forget("DestroyActor", id, KIND_ACTOR);
 }
 
-static void set_actor_vector(const char *call, uint64_t id, int which, float x, float y, float z)
+/* Stores a position (0), direction (1) or velocity (2) on an actor or listener. */
+static void set_object_vector(const char *call, uint64_t id, int kind, int which, float x, float y, float z)
 {
-    Object *object = actor(call, id);
+    Object *object = known(call, id, kind);
     if (object)
     {
         set_vector(which == 0 ? object->position : which == 1 ? object->direction : object->velocity, x, y, z);
@@ -533,17 +512,17 @@ static void set_actor_vector(const char *call, uint64_t id, int which, float x, 
 
 EXPORT void VoxSoundSystemFramework_SetActorPosition(uint64_t id, float x, float y, float z)
 {
-    set_actor_vector("SetActorPosition", id, 0, x, y, z);
+    set_object_vector("SetActorPosition", id, KIND_ACTOR, 0, x, y, z);
 }
 
 EXPORT void VoxSoundSystemFramework_SetActorDirection(uint64_t id, float x, float y, float z)
 {
-    set_actor_vector("SetActorDirection", id, 1, x, y, z);
+    set_object_vector("SetActorDirection", id, KIND_ACTOR, 1, x, y, z);
 }
 
 EXPORT void VoxSoundSystemFramework_SetActorVelocity(uint64_t id, float x, float y, float z)
 {
-    set_actor_vector("SetActorVelocity", id, 2, x, y, z);
+    set_object_vector("SetActorVelocity", id, KIND_ACTOR, 2, x, y, z);
 }
 
 EXPORT int VoxSoundSystemFramework_CreateListener_private(uint64_t *outListener, uint64_t context)
@@ -562,30 +541,18 @@ EXPORT int VoxSoundSystemFramework_CreateListener_private(uint64_t *outListener,
 
 EXPORT void VoxSoundSystemFramework_DestroyListener_private(uint64_t id)
 {
-    if (forget(id, KIND_LISTENER))
-    {
-        report(LOG_DEBUG, "DestroyListener(%llu)", (unsigned long long)id);
-    }
-    else
-    {
-        report(LOG_ERROR, "DestroyListener(%llu): unknown listener", (unsigned long long)id);
-    }
+    forget("DestroyListener", id, KIND_LISTENER);
 }
 
 EXPORT void VoxSoundSystemFramework_SetListenerPosition(uint64_t id, float x, float y, float z)
 {
-    Object *object = listener("SetListenerPosition", id);
-    if (object)
-    {
-        set_vector(object->position, x, y, z);
-        report(LOG_DEBUG, "SetListenerPosition(%llu, %g, %g, %g)", (unsigned long long)id, x, y, z);
-    }
+    set_object_vector("SetListenerPosition", id, KIND_LISTENER, 0, x, y, z);
 }
 
 EXPORT void VoxSoundSystemFramework_SetListenerOrientation(uint64_t id, float frontX, float frontY, float frontZ,
     float upX, float upY, float upZ)
 {
-    Object *object = listener("SetListenerOrientation", id);
+    Object *object = known("SetListenerOrientation", id, KIND_LISTENER);
     if (object)
     {
         set_vector(object->direction, frontX, frontY, frontZ);
@@ -597,12 +564,7 @@ EXPORT void VoxSoundSystemFramework_SetListenerOrientation(uint64_t id, float fr
 
 EXPORT void VoxSoundSystemFramework_SetListenerVelocity(uint64_t id, float x, float y, float z)
 {
-    Object *object = listener("SetListenerVelocity", id);
-    if (object)
-    {
-        set_vector(object->velocity, x, y, z);
-        report(LOG_DEBUG, "SetListenerVelocity(%llu, %g, %g, %g)", (unsigned long long)id, x, y, z);
-    }
+    set_object_vector("SetListenerVelocity", id, KIND_LISTENER, 2, x, y, z);
 }
 
 static uint64_t start_action(const char *call, const char *guid, Object *object, float x, float y, float z)
@@ -621,7 +583,7 @@ static uint64_t start_action(const char *call, const char *guid, Object *object,
 
 EXPORT uint64_t VoxSoundSystemFramework_StartAction(const char *guid, uint64_t id)
 {
-    Object *object = actor("StartAction", id);
+    Object *object = known("StartAction", id, KIND_ACTOR);
     return start_action("StartAction", guid, object, object ? object->position[0] : 0,
         object ? object->position[1] : 0, object ? object->position[2] : 0);
 }
@@ -633,7 +595,7 @@ EXPORT uint64_t VoxSoundSystemFramework_StartAction0(const char *guid, float x, 
 
 static void set_variable(const char *call, const char *name, const char *value, uint64_t id)
 {
-    Object *object = actor(call, id);
+    Object *object = known(call, id, KIND_ACTOR);
     if (object && name)
     {
         snprintf(entry(&object->variables, name, 1)->value, sizeof(((Entry *)0)->value), "%s", text(value));
@@ -688,7 +650,7 @@ EXPORT void VoxSoundSystemFramework_SetVariable4(const char *name, const char *v
 
 EXPORT uint8_t VoxSoundSystemFramework_AddExposedInternalParameters(uint64_t id, const char *guid, uint64_t mask)
 {
-    Object *object = actor("AddExposedInternalParameters", id);
+    Object *object = known("AddExposedInternalParameters", id, KIND_ACTOR);
     if (!object || !guid)
     {
         return 0;
@@ -701,7 +663,7 @@ EXPORT uint8_t VoxSoundSystemFramework_AddExposedInternalParameters(uint64_t id,
 
 EXPORT uint8_t VoxSoundSystemFramework_RemoveExposedInternalParameters(uint64_t id, const char *guid, uint64_t mask)
 {
-    Object *object = actor("RemoveExposedInternalParameters", id);
+    Object *object = known("RemoveExposedInternalParameters", id, KIND_ACTOR);
     Entry *exposed = object && guid ? entry(&object->exposed, guid, 0) : NULL;
     if (exposed)
     {
@@ -715,7 +677,7 @@ EXPORT uint8_t VoxSoundSystemFramework_RemoveExposedInternalParameters(uint64_t 
 EXPORT uint8_t VoxSoundSystemFramework_GetExposedInternalParameterValue(uint64_t id, const char *guid,
     uint64_t parameter, float *outValue)
 {
-    Object *object = actor("GetExposedInternalParameterValue", id);
+    Object *object = known("GetExposedInternalParameterValue", id, KIND_ACTOR);
     Entry *exposed = object && guid ? entry(&object->exposed, guid, 0) : NULL;
     int result = exposed && parameter == ELAPSED_PLAYBACK_DURATION && (exposed->mask & parameter);
     if (result)
