@@ -696,6 +696,8 @@ static Parameter *parameter_at(const char *call, int index)
         report(LOG_ERROR, "%s(%d): no such user parameter", call, index);
         return NULL;
     }
+    report(LOG_DEBUG, "%s(%d) -> definition %d, type %d, %s", call, index, s_parameters[index].definition,
+        s_parameters[index].type, s_parameters[index].value);
     return &s_parameters[index];
 }
 
