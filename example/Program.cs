@@ -300,24 +300,15 @@ namespace Ixtarex.VSS.Example
             {
                 return "no actor on " + words[1];
             }
+            Action<string> startAction = actor != null ? actor.StartAction : globalActor.StartAction;
+            Action<string, float> setVariable = actor != null ? actor.SetVariable : globalActor.SetVariable;
             if (words[0] == "action")
             {
-                if (actor != null)
-                {
-                    actor.StartAction(words[2]);
-                }
-                else
-                {
-                    globalActor.StartAction(words[2]);
-                }
-            }
-            else if (actor != null)
-            {
-                actor.SetVariable(words[2], Number(words[3]));
+                startAction(words[2]);
             }
             else
             {
-                globalActor.SetVariable(words[2], Number(words[3]));
+                setVariable(words[2], Number(words[3]));
             }
             return null;
         }
