@@ -76,11 +76,11 @@ namespace Ixtarex.VSS.Tests
 
                 File.AppendAllText(l_path, " ");
                 Assert.True(l_host.FramesUntil(l => Regex.Matches(l, "LoadDataBank\\(Audio/level.vssbnk\\)").Count == 2));
-                Assert.Contains($"UnloadDataBank({l_first})", l_host.Log);
+                Assert.Equal(l_first, LoadedBank(l_host, "Audio/level.vssbnk", 1));
+                Assert.DoesNotContain("UnloadDataBank", l_host.Log);
 
-                string l_second = LoadedBank(l_host, "Audio/level.vssbnk", 1);
                 File.Delete(l_path);
-                Assert.True(l_host.FramesUntil(l => l.Contains($"UnloadDataBank({l_second})")));
+                Assert.True(l_host.FramesUntil(l => l.Contains($"UnloadDataBank({l_first})")));
             }
         }
 

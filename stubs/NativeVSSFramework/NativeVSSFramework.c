@@ -255,6 +255,17 @@ static uint32_t load_bank(const char *path)
         return INVALID_BANK;
     }
 
+    /* A bank loaded already is reloaded in place and keeps its id. */
+    for (Object *object = s_objects; object; object = object->next)
+    {
+        if (object->kind == KIND_BANK && strcmp(object->label, path) == 0)
+        {
+            report(LOG_DEBUG, "LoadDataBank(%s) read %d bytes -> %llu (reloaded)", path, size,
+                (unsigned long long)object->id);
+            return (uint32_t)object->id;
+        }
+    }
+
     uint32_t bank = s_nextBankId++;
     add(bank, KIND_BANK, 0, path);
     report(LOG_DEBUG, "LoadDataBank(%s) read %d bytes -> %u", path, size, bank);

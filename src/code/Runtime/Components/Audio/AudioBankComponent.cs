@@ -92,7 +92,6 @@ namespace Ixtarex.VSS
                 {
                     World.Context.Post(_ =>
                     {
-                        UnloadBank();
                         LoadBank(); // this will take care of resetting and reappling the bank
                     }, null);
                 }
