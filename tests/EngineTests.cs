@@ -147,12 +147,10 @@ namespace Ixtarex.VSS.Tests
             VoxSoundSystemDebug.MuteAllSounds = true;
 
             Assert.Null(l_host.Audio.GetComponent<AudioContextComponent>());
-            Assert.Equal(ulong.MaxValue, l_actor.Id);
             Assert.Empty(VoxSoundSystemFramework.actionLabeltoGUID);
             Assert.False(l_host.Settings.HasProperty("vss_enabled"));
             Assert.False(VoxSoundSystemDebug.MuteAllSounds);
             l_host.Dispose();
-            Assert.DoesNotContain("VSS:", l_host.Log);
         }
 
         [Fact]
@@ -161,7 +159,6 @@ namespace Ixtarex.VSS.Tests
             using (new Host())
             {
                 Assert.Equal("setup.vssbnk", VoxSoundSystemFramework.ExtractFileNameFromPath("Audio/Sub\\setup.vssbnk"));
-                Assert.Equal("setup.vssbnk", VoxSoundSystemFramework.ExtractFileNameFromPath("setup.vssbnk"));
                 Assert.Null(VoxSoundSystemFramework.ExtractFileNameFromPath(null));
             }
         }

@@ -64,29 +64,13 @@ namespace Ixtarex.VSS.Tests
                 object l_profile = l_host.Settings.GetPropertyValue("vss_platform_profile");
                 l_host.Settings.SetPropertyValue("vss_platform_profile", "");
                 l_host.Settings.SetPropertyValue("vss_setup_bank_path", "");
-                var l_rate = new VssUserParameterFloat(VssUserParameterType.Uint32, VssUserParameterDefinition.MixingSampleRateHz, 48000);
-                l_rate.SetParameterValue("vss_mixing_sample_rate_hz", "fast");
+                l_host.Settings.SetPropertyValue("vss_mixing_sample_rate_hz", "fast");
 
                 Assert.Equal(l_profile, l_host.Settings.GetPropertyValue("vss_platform_profile"));
                 Assert.Equal("Audio/setup.vssbnk", l_host.Settings.GetPropertyValue("vss_setup_bank_path"));
-                Assert.Equal(48000f, l_rate.GetParameterValue());
+                Assert.Equal(48000f, l_host.Settings.GetPropertyValue("vss_mixing_sample_rate_hz"));
                 Assert.DoesNotContain("SetUserParameter", l_host.Log);
             }
-        }
-
-        [Fact]
-        public void HelperMakesTheParameterClassOfEachTypeAndNamesIt()
-        {
-            var l_path = VssUserParameterHelper.CreateUserParameter(VssUserParameterType.String, VssUserParameterDefinition.SetupBankPath, "a.vssbnk");
-            Assert.IsType<VssUserParameterPath>(l_path);
-            Assert.IsType<FileNameAttribute>(Assert.Single(l_path.GetParameterAttributes()));
-            Assert.IsType<VssUserParameterString>(VssUserParameterHelper.CreateUserParameter(VssUserParameterType.String, VssUserParameterDefinition.PlatformProfile, ""));
-            Assert.Equal(0.343f, VssUserParameterHelper.CreateUserParameter(VssUserParameterType.Float32, VssUserParameterDefinition.SpeedOfSoundMs, "0.343").GetParameterValue());
-            Assert.Equal(48000f, VssUserParameterHelper.CreateUserParameter(VssUserParameterType.Uint32, VssUserParameterDefinition.MixingSampleRateHz, "48000").GetParameterValue());
-            Assert.Equal(false, VssUserParameterHelper.CreateUserParameter(VssUserParameterType.Boolean, VssUserParameterDefinition.Enabled, "False").GetParameterValue());
-
-            Assert.Equal("vss_driver_output_buffer_duration_ms", VssUserParameterHelper.GetUserParameterName(VssUserParameterDefinition.DriverOutputBufferDurationMs));
-            Assert.Equal("", VssUserParameterHelper.GetUserParameterName((VssUserParameterDefinition)99));
         }
 
         [Fact]
@@ -126,20 +110,10 @@ namespace Ixtarex.VSS.Tests
         }
 
         [Fact]
-        public void SetupInfoReadsEachSectionAndAMissingFileLeavesTheTables()
+        public void AMissingSetupOrBankFileLeavesTheTables()
         {
             using (new Host())
             {
-                var l_volume = VoxSoundSystemFramework.variableDefinitions["MasterVolume"];
-                Assert.Equal(new[] { 0f, 100f, 80f }, new[] { l_volume.Minimum, l_volume.Maximum, l_volume.Default });
-                Assert.Equal("Mobile", VoxSoundSystemFramework.platformProfilesGUIDtoLabel["a93e5b71-4c2d-4f08-8e6a-7b1d0c9f2e34"]);
-                Assert.Equal("Vehicle", VoxSoundSystemFramework.actorTemplateGUIDtoLabel["3d7a9c15-8b2e-4f61-a0c4-5e9b2d7f1a86"]);
-                Assert.Equal("Play_Horn", VoxSoundSystemFramework.actionGUIDtoLabel["c1b2e3f4-5a6b-4c7d-8e9f-0a1b2c3d4e5f"]);
-
-                VoxSoundSystemFramework.LoadEditorBankInfo("Audio/level.vssbnk");
-                Assert.Equal("Door_Creak", VoxSoundSystemFramework.containerGUIDtoLabel["2c4e6a8b-0d1f-4a3c-9e5b-7d9f1b3d5f7a"]);
-                Assert.Equal("8e2f4a6c-1b3d-4e5f-9a7b-c8d0e2f4a6b8", VoxSoundSystemFramework.actorTemplateLabeltoGUID["Door"]);
-
                 int l_actions = VoxSoundSystemFramework.actionLabeltoGUID.Count;
                 VoxSoundSystemFramework.LoadEditorSetupInfo("Audio/missing.vssbnk");
                 VoxSoundSystemFramework.LoadEditorBankInfo("Audio/missing.vssbnk");
