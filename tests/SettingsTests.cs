@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -50,13 +51,19 @@ namespace Ixtarex.VSS.Tests
                 Assert.Contains("SetUserParameter(7, type 3, False)", l_host.Log);
                 l_settings.SetPropertyValue("vss_enabled", true);
 
+                CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+                l_settings.SetPropertyValue("vss_speed_of_sound_m_s", "340.5");
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                Assert.Contains("SetUserParameter(3, type 1, 340.5)", l_host.Log);
+                l_settings.SetPropertyValue("vss_speed_of_sound_m_s", 0.343f);
+
                 l_settings.SetPropertyValue("vss_platform_profile", null);
                 Assert.False(l_settings.HasProperty("vss_platform_profile"));
             }
         }
 
         [Fact]
-        public void ParametersIgnoreEmptyAndUnparsableValues()
+        public void ParametersIgnoreEmptyUnparsableAndUnknownValues()
         {
             using (var l_host = new Host())
             {
@@ -65,6 +72,7 @@ namespace Ixtarex.VSS.Tests
                 l_host.Settings.SetPropertyValue("vss_platform_profile", "");
                 l_host.Settings.SetPropertyValue("vss_setup_bank_path", "");
                 l_host.Settings.SetPropertyValue("vss_mixing_sample_rate_hz", "fast");
+                l_host.Settings.SetPropertyValue("vss_unknown", 1f);
 
                 Assert.Equal(l_profile, l_host.Settings.GetPropertyValue("vss_platform_profile"));
                 Assert.Equal("Audio/setup.vssbnk", l_host.Settings.GetPropertyValue("vss_setup_bank_path"));
@@ -87,6 +95,9 @@ namespace Ixtarex.VSS.Tests
 
                 Assert.False(l_options.ApplyOption("vss_unknown", 1f));
                 l_options.ApplyOption("vss_mixing_sample_rate_hz", 48000f);
+
+                l_host.Application.Destroy();
+                Assert.False(l_options.ApplyOption("vss_mixing_sample_rate_hz", 44100f));
             }
         }
 

@@ -53,6 +53,11 @@ namespace Ixtarex.Engine
             m_appliers.Add(applier);
         }
 
+        public void RemoveApplier(IPerformanceOptionApplier applier)
+        {
+            m_appliers.Remove(applier);
+        }
+
         /// <summary>
         /// Applies the option by name; true when an applier knew it.
         /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Ixtarex.VSS
@@ -46,8 +47,8 @@ namespace Ixtarex.VSS
 		{
 			try
 			{
-				m_floatValue = Convert.ToSingle(value);
-				string parameterValue = m_floatValue.ToString();
+				m_floatValue = Convert.ToSingle(value, NumberFormatInfo.InvariantInfo);
+				string parameterValue = m_floatValue.ToString(NumberFormatInfo.InvariantInfo);
 				VoxSoundSystemFramework.SetUserParameter((int)m_parameterDefinition, (int)m_parameterType, parameterValue);
 			}
 			catch (Exception)

@@ -109,6 +109,7 @@ namespace Ixtarex.VSS
             else
             {
                 PropertyProviderChanged -= OnPropertyProviderChanged;
+                World.GetApplicationSystem<PerformanceOptionSystem>().RemoveApplier(this);
                 if (MainLoop.IsEditor)
                 {
                     m_fileSystemChangeListener?.UnregisterFileSystemChangeHandler(this);
@@ -277,7 +278,10 @@ namespace Ixtarex.VSS
             {
                 if (value != null)
                 {
-                    m_vssUserParameters[name].SetParameterValue(name, value);
+                    if (m_vssUserParameters.ContainsKey(name))
+                    {
+                        m_vssUserParameters[name].SetParameterValue(name, value);
+                    }
                 }
                 else
                 {
