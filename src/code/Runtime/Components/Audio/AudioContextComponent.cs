@@ -106,7 +106,11 @@ namespace Ixtarex.VSS
                 l_local_global_actor.Id = m_globalActorId;
             }
 
-            ResumeAudioRendering();
+            // A debug pause asked for at creation stays until the switch is turned off
+            if (m_pauseCount > (VoxSoundSystemDebug.PauseMasterBus ? 1 : 0))
+            {
+                ResumeAudioRendering();
+            }
 
             base.OnActivate();
         }
