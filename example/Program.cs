@@ -121,14 +121,15 @@ namespace Ixtarex.VSS.Example
             }
 
             GameObject target = null;
-            if (words.Length > 1 && "despawn move turn action variable parameter state expose elapsed unexpose".Split(' ').Contains(words[0])
+            if ("despawn move turn action variable parameter state expose elapsed unexpose".Split(' ').Contains(words[0])
                 && !m_objects.TryGetValue(words[1], out target))
             {
                 return "unknown object: " + words[1];
             }
 
             const ulong k_elapsed = (ulong)ContainerParameters.ElapsedPlaybackDuration;
-            var audio = m_objects["audio"];
+            GameObject audio;
+            m_objects.TryGetValue("audio", out audio);
             float elapsed;
             switch (words[0])
             {
@@ -185,7 +186,7 @@ namespace Ixtarex.VSS.Example
                     return null;
 
                 case "bank":
-                    var bank = audio.GetComponent<AudioBankComponent>();
+                    var bank = audio?.GetComponent<AudioBankComponent>();
                     if (bank == null)
                     {
                         return "no bank component";
@@ -194,7 +195,7 @@ namespace Ixtarex.VSS.Example
                     return null;
 
                 case "oneshot":
-                    var context = audio.GetComponent<AudioContextComponent>();
+                    var context = audio?.GetComponent<AudioContextComponent>();
                     VoxSoundSystemFramework.StartVssAction(words[1], Number(words[2]), Number(words[3]), Number(words[4]),
                         context?.Id ?? ulong.MaxValue);
                     return null;
@@ -215,7 +216,8 @@ namespace Ixtarex.VSS.Example
 
                 case "settings":
                     return string.Join(Environment.NewLine, m_settings.GetPropertyNames().Select(name =>
-                        name + " " + m_settings.GetPropertyType(name).Name + " = " + m_settings.GetPropertyValue(name) + " "
+                        name + " " + m_settings.GetPropertyType(name).Name + " = "
+                        + Convert.ToString(m_settings.GetPropertyValue(name), CultureInfo.InvariantCulture) + " "
                         + string.Join(" ", m_settings.GetPropertyAttributes(name).Select(a => "[" + a.GetType().Name + "]"))));
 
                 case "set":
@@ -274,19 +276,24 @@ namespace Ixtarex.VSS.Example
                 return "object exists: " + words[1];
             }
 
+            string template = words[2];
             var gameObject = Make(words[1]);
             var actor = gameObject.AddComponent(new AudioActorComponent());
-            actor.InitializationTemplate = words[2];
+            actor.InitializationTemplate = template;
             gameObject.AddComponent(new AudioGameParameterComponent());
             gameObject.AddComponent(new AudioStateComponent());
+            string result = null;
             if (words.Length > 3)
             {
                 string guid;
-                VoxSoundSystemFramework.actionLabeltoGUID.TryGetValue(words[3], out guid);
+                if (!VoxSoundSystemFramework.actionLabeltoGUID.TryGetValue(words[3], out guid))
+                {
+                    result = "unknown action: " + words[3];
+                }
                 gameObject.AddComponent(new AudioActionComponent())?.Action = guid;
             }
             m_world.Add(gameObject);
-            return null;
+            return result;
         }
 
         /// <summary>
