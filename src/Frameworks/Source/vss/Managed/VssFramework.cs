@@ -1203,7 +1203,7 @@ namespace Ixtarex.VSS
 
                     if (PlatformInfo.CurrentPlatform != PlatformInfo.PlatformType.iOS) // No such option for iOS
                     {
-                        tcpListenerInstance.Server.SetSocketOption(System.Net.Sockets.SocketOptionLevel.IP, System.Net.Sockets.SocketOptionName.IpTimeToLive, 1);
+                        tcpListenerInstance.Server.SetSocketOption(System.Net.Sockets.SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.IpTimeToLive, 1);
                     }
 
                     tcpListenerInstance.Start();
