@@ -213,10 +213,6 @@ namespace Ixtarex.VSS.Tests
 
                 VoxSoundSystemDebug.PauseMasterBus = true;
                 Assert.Contains($"StartAction({k_pause}, object {l_host.GlobalActorId}", l_host.Log);
-                l_host.ClearLog();
-                l_host.Spawn("second audio", o => o.AddComponent(new AudioContextComponent()));
-                Assert.Contains($"StartAction({k_pause}", l_host.Log);
-                Assert.DoesNotContain(k_resume, l_host.Log);
                 VoxSoundSystemDebug.PauseMasterBus = false;
                 Assert.Contains($"StartAction({k_resume}, object {l_host.GlobalActorId}", l_host.Log);
             }

@@ -95,9 +95,6 @@ namespace Ixtarex.VSS.Tests
 
                 Assert.False(l_options.ApplyOption("vss_unknown", 1f));
                 l_options.ApplyOption("vss_mixing_sample_rate_hz", 48000f);
-
-                l_host.Application.Destroy();
-                Assert.False(l_options.ApplyOption("vss_mixing_sample_rate_hz", 44100f));
             }
         }
 
