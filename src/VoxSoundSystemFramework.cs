@@ -80,17 +80,17 @@ namespace Ixtarex.VSS
 
         #region Native functions P/invoke
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_Destruct(IntPtr self);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_Commit();
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         static extern bool VoxSoundSystemFramework_RegisterLogCallbacks(LogFunc logFunc);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         static extern bool VoxSoundSystemFramework_RegisterFileSystemCallbacks(FileSystemOpenFileFunc fileSystemOpenFileFunc,
             FileSystemCloseFileFunc fileSystemCloseFileFunc,
@@ -100,7 +100,7 @@ namespace Ixtarex.VSS
             FileTellFunc fileTellFunc,
             FileGetSizeFunc fileGetSizeFunc);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         static extern bool VoxSoundSystemFramework_RegisterTcpSocketCallbacks(TcpListenerCreateFunc tcpListenerCreateFunc,
             TcpListenerDestroyFunc tcpListenerDestroyFunc,
@@ -111,118 +111,118 @@ namespace Ixtarex.VSS
             TcpClientReadFunc tcpClientReadFunc,
             TcpClientWriteFunc tcpClientWriteFunc);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetEnabled([MarshalAs(UnmanagedType.U1)] bool enabled);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_Initialize();
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_InitializeVss();
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_Shutdown();
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern UInt32 VoxSoundSystemFramework_LoadDataBank(string inBankFilePath);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_UnloadDataBank(UInt32 inDataBank);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_CreateContext_private(IntPtr outContextID, IntPtr outGlobalActorID);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_DestroyContext_private(UInt64 inContextID);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern UInt64 VoxSoundSystemFramework_StartAction(string inActionGUID, UInt64 inActorID);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern UInt64 VoxSoundSystemFramework_StartAction0(string inActionGUID, float x, float y, float z, UInt64 inContextID);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern UInt64 VoxSoundSystemFramework_CreateActor(UInt64 inContextID);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern UInt64 VoxSoundSystemFramework_CreateActor0(string inActorTemplateGUID, UInt64 inContextID);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_DestroyActor(UInt64 inActorId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetActorPosition(UInt64 inActorID, float x, float y, float z);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetActorDirection(UInt64 inActorID, float x, float y, float z);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetActorVelocity(UInt64 inActorID, float x, float y, float z);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_CreateListener_private(IntPtr outListenerID, UInt64 inContextId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_DestroyListener_private(UInt64 inListenerId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetListenerPosition(UInt64 inListenerID, float x, float y, float z);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetListenerOrientation(UInt64 inListenerID, float front_x, float front_y, float front_z, float up_x, float up_y, float up_z);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetListenerVelocity(UInt64 inListenerID, float x, float y, float z);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetVariable(UInt32 inVariableId, int inIntValue, UInt64 objectId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetVariable0(UInt32 inVariableId, float inFloatValue, UInt64 objectId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetVariable1(UInt32 inVariableId, string inStringValue, UInt64 objectId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetVariable2(string inVariableName, int inIntValue, UInt64 objectId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetVariable3(string inVariableName, float inFloatValue, UInt64 objectId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetVariable4(string inVariableName, string inStringValue, UInt64 objectId);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         static extern bool VoxSoundSystemFramework_AddExposedInternalParameters(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParametersMask);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         static extern bool VoxSoundSystemFramework_RemoveExposedInternalParameters(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParametersMask);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         static extern bool VoxSoundSystemFramework_GetExposedInternalParameterValue(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParameterId, IntPtr outValue);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_GetUserParametersCount();
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_GetUserParameterType(int index);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_GetUserParameterDefinition(int index);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern IntPtr VoxSoundSystemFramework_GetUserParameterValue(int index);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern void VoxSoundSystemFramework_SetUserParameter(int definition, int type, string value);
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_SuspendEngine();
 
-        [DllImport("NativeVSSFramework", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_ResumeEngine();
 
         #endregion
