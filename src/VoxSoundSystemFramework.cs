@@ -54,8 +54,8 @@ namespace Ixtarex.VSS
         private static TcpClientWriteFunc TcpClientWriteDelegate = TcpClientWrite;
 
         // TCP socket callbacks stuff
-        static IntPtr s_tcpClientIdx = (IntPtr)0;
-        static IntPtr s_tcpListnerIdx = (IntPtr)0;
+        static IntPtr s_tcpClientIdx = IntPtr.Zero;
+        static IntPtr s_tcpListnerIdx = IntPtr.Zero;
         static Dictionary<IntPtr, TcpClient> s_tcpClientInstances = new Dictionary<IntPtr, TcpClient>();
         static Dictionary<IntPtr, TcpListener> s_tcpListenerInstances = new Dictionary<IntPtr, TcpListener>();
 
@@ -717,7 +717,7 @@ namespace Ixtarex.VSS
                         string id = (string)profile["id"];
                         string label = (string)profile["label"];
                         platformProfilesLabeltoGUID.Remove(label);
-                        platformProfilesLabeltoGUID.Add((string)profile["label"], (string)profile["id"]);
+                        platformProfilesLabeltoGUID.Add(label, id);
                         platformProfilesGUIDtoLabel.Remove(id);
                         platformProfilesGUIDtoLabel.Add(id, label);
                     }
@@ -737,7 +737,7 @@ namespace Ixtarex.VSS
 
                             foreach (JObject state in states)
                             {
-                                string stateName = ((JObject)state).GetValue("label").ToObject<string>();
+                                string stateName = state.GetValue("label").ToObject<string>();
                                 stateSet.States.Add(stateName);
                             }
 
@@ -754,7 +754,7 @@ namespace Ixtarex.VSS
                         string id = (string)actor_template["id"];
                         string label = (string)actor_template["label"];
                         actorTemplateLabeltoGUID.Remove(label);
-                        actorTemplateLabeltoGUID.Add((string)actor_template["label"], (string)actor_template["id"]);
+                        actorTemplateLabeltoGUID.Add(label, id);
                         actorTemplateGUIDtoLabel.Remove(id);
                         actorTemplateGUIDtoLabel.Add(id, label);
                     }
@@ -767,7 +767,7 @@ namespace Ixtarex.VSS
                         string id = (string)action["id"];
                         string label = (string)action["label"];
                         actionLabeltoGUID.Remove(label);
-                        actionLabeltoGUID.Add((string)action["label"], (string)action["id"]);
+                        actionLabeltoGUID.Add(label, id);
                         actionGUIDtoLabel.Remove(id);
                         actionGUIDtoLabel.Add(id, label);
                     }
@@ -794,7 +794,7 @@ namespace Ixtarex.VSS
                         string id = (string)actor_template["id"];
                         string label = (string)actor_template["label"];
                         actorTemplateLabeltoGUID.Remove(label);
-                        actorTemplateLabeltoGUID.Add((string)actor_template["label"], (string)actor_template["id"]);
+                        actorTemplateLabeltoGUID.Add(label, id);
                         actorTemplateGUIDtoLabel.Remove(id);
                         actorTemplateGUIDtoLabel.Add(id, label);
                     }
@@ -807,7 +807,7 @@ namespace Ixtarex.VSS
                         string id = (string)action["id"];
                         string label = (string)action["label"];
                         actionLabeltoGUID.Remove(label);
-                        actionLabeltoGUID.Add((string)action["label"], (string)action["id"]);
+                        actionLabeltoGUID.Add(label, id);
                         actionGUIDtoLabel.Remove(id);
                         actionGUIDtoLabel.Add(id, label);
                     }
@@ -820,7 +820,7 @@ namespace Ixtarex.VSS
                         string id = (string)container["id"];
                         string label = (string)container["label"];
                         containerLabeltoGUID.Remove(label);
-                        containerLabeltoGUID.Add((string)container["label"], (string)container["id"]);
+                        containerLabeltoGUID.Add(label, id);
                         containerGUIDtoLabel.Remove(id);
                         containerGUIDtoLabel.Add(id, label);
                     }
@@ -1049,7 +1049,7 @@ namespace Ixtarex.VSS
             }
             else
             {
-                return (IntPtr)0;
+                return IntPtr.Zero;
             }
         }
 
@@ -1074,7 +1074,7 @@ namespace Ixtarex.VSS
             }
             else
             {
-                return (int)0;
+                return 0;
             }
         }
 
@@ -1087,7 +1087,7 @@ namespace Ixtarex.VSS
             }
             else
             {
-                return (int)0;
+                return 0;
             }
         }
 
@@ -1100,7 +1100,7 @@ namespace Ixtarex.VSS
             }
             else
             {
-                return (int)-1;
+                return -1;
             }
         }
 
@@ -1113,7 +1113,7 @@ namespace Ixtarex.VSS
             }
             else
             {
-                return (int)-1;
+                return -1;
             }
         }
 
@@ -1126,7 +1126,7 @@ namespace Ixtarex.VSS
             }
             else
             {
-                return (int)0;
+                return 0;
             }
         }
 
@@ -1142,13 +1142,13 @@ namespace Ixtarex.VSS
         {
             if (!GameApplication.Instance.Args.Headless)
             {
-                s_tcpListnerIdx = (IntPtr)((UInt64)s_tcpListnerIdx + 1);
+                s_tcpListnerIdx += 1;
                 s_tcpListenerInstances[s_tcpListnerIdx] = null;
                 return s_tcpListnerIdx;
             }
             else
             {
-                return (IntPtr)0;
+                return IntPtr.Zero;
             }
         }
 
@@ -1233,7 +1233,7 @@ namespace Ixtarex.VSS
                     var tcpListenerInstance = s_tcpListenerInstances[tcpListener];
                     if (tcpListenerInstance.Pending())
                     {
-                        s_tcpClientIdx = (IntPtr)((UInt64)s_tcpClientIdx + 1);
+                        s_tcpClientIdx += 1;
                         s_tcpClientInstances[s_tcpClientIdx] = tcpListenerInstance.AcceptTcpClient();
                         return s_tcpClientIdx;
                     }
@@ -1243,7 +1243,7 @@ namespace Ixtarex.VSS
                 } // Ignore
             }
 
-            return (IntPtr)0;
+            return IntPtr.Zero;
         }
 
         /// <summary>
