@@ -55,7 +55,7 @@ namespace Ixtarex.VSS
 
         // TCP socket callbacks stuff
         static IntPtr s_tcpClientIdx = IntPtr.Zero;
-        static IntPtr s_tcpListnerIdx = IntPtr.Zero;
+        static IntPtr s_tcpListenerIdx = IntPtr.Zero;
         static Dictionary<IntPtr, TcpClient> s_tcpClientInstances = new Dictionary<IntPtr, TcpClient>();
         static Dictionary<IntPtr, TcpListener> s_tcpListenerInstances = new Dictionary<IntPtr, TcpListener>();
 
@@ -194,15 +194,15 @@ namespace Ixtarex.VSS
 
         [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
-        static extern bool VoxSoundSystemFramework_AddExposedInternalParameters(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParametersMask);
+        static extern bool VoxSoundSystemFramework_AddExposedInternalParameters(UInt64 inActorID, string inExposedObjectGUID, UInt64 inParametersMask);
 
         [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
-        static extern bool VoxSoundSystemFramework_RemoveExposedInternalParameters(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParametersMask);
+        static extern bool VoxSoundSystemFramework_RemoveExposedInternalParameters(UInt64 inActorID, string inExposedObjectGUID, UInt64 inParametersMask);
 
         [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
-        static extern bool VoxSoundSystemFramework_GetExposedInternalParameterValue(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParameterId, IntPtr outValue);
+        static extern bool VoxSoundSystemFramework_GetExposedInternalParameterValue(UInt64 inActorID, string inExposedObjectGUID, UInt64 inParameterId, IntPtr outValue);
 
         [DllImport(NativeVSSFramework.DllName, CallingConvention = CallingConvention.Cdecl)]
         static extern int VoxSoundSystemFramework_GetUserParametersCount();
@@ -397,19 +397,19 @@ namespace Ixtarex.VSS
             VoxSoundSystemFramework_SetVariable4(inVariableName, inStringValue, objectId);
         }
 
-        public static bool AddExposedInternalParameters(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParametersMask)
+        public static bool AddExposedInternalParameters(UInt64 inActorID, string inExposedObjectGUID, UInt64 inParametersMask)
         {
-            return VoxSoundSystemFramework_AddExposedInternalParameters(inContactID, inExposedObjectGUID, inParametersMask);
+            return VoxSoundSystemFramework_AddExposedInternalParameters(inActorID, inExposedObjectGUID, inParametersMask);
         }
 
-        public static bool RemoveExposedInternalParameters(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParametersMask)
+        public static bool RemoveExposedInternalParameters(UInt64 inActorID, string inExposedObjectGUID, UInt64 inParametersMask)
         {
-            return VoxSoundSystemFramework_RemoveExposedInternalParameters(inContactID, inExposedObjectGUID, inParametersMask);
+            return VoxSoundSystemFramework_RemoveExposedInternalParameters(inActorID, inExposedObjectGUID, inParametersMask);
         }
 
-        public static bool GetExposedInternalParameterValue(UInt64 inContactID, string inExposedObjectGUID, UInt64 inParameterId, IntPtr outValue)
+        public static bool GetExposedInternalParameterValue(UInt64 inActorID, string inExposedObjectGUID, UInt64 inParameterId, IntPtr outValue)
         {
-            return VoxSoundSystemFramework_GetExposedInternalParameterValue(inContactID, inExposedObjectGUID, inParameterId, outValue);
+            return VoxSoundSystemFramework_GetExposedInternalParameterValue(inActorID, inExposedObjectGUID, inParameterId, outValue);
         }
 
         public static int GetUserParametersCount()
@@ -488,7 +488,7 @@ namespace Ixtarex.VSS
 
         void IDisposable.Dispose()
         {
-            Dispose2(true);
+            Dispose(true);
             GC.SuppressFinalize(this);
         }
 
@@ -497,7 +497,7 @@ namespace Ixtarex.VSS
             ((IDisposable)this).Dispose();
         }
 
-        protected virtual void Dispose2(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (!disposed)
             {
@@ -592,7 +592,7 @@ namespace Ixtarex.VSS
                 Shutdown();
 
 
-                // Stop and clear all tcp listners
+                // Stop and clear all tcp listeners
                 foreach (var listener in s_tcpListenerInstances)
                 {
                     if (listener.Value != null)
@@ -860,7 +860,7 @@ namespace Ixtarex.VSS
             return null;
         }
 
-        public static bool AddVssExposedInternalParameters(UInt64 inContactID, string targetObjectLabel, UInt64 inParametersMask)
+        public static bool AddVssExposedInternalParameters(UInt64 inActorID, string targetObjectLabel, UInt64 inParametersMask)
         {
             if (!GameApplication.Instance.Args.Headless)
             {
@@ -868,32 +868,32 @@ namespace Ixtarex.VSS
 
                 if (!string.IsNullOrEmpty(UUID))
                 {
-                    return AddExposedInternalParameters(inContactID, UUID, inParametersMask);
+                    return AddExposedInternalParameters(inActorID, UUID, inParametersMask);
                 }
             }
 
             return false;
         }
 
-        public static bool RemoveVssExposedInternalParameters(UInt64 inContactID, string targetObjectLabel, UInt64 inParametersMask)
+        public static bool RemoveVssExposedInternalParameters(UInt64 inActorID, string targetObjectLabel, UInt64 inParametersMask)
         {
             string UUID = GetGUIDFromLabel(targetObjectLabel);
             if (!string.IsNullOrEmpty(UUID))
             {
-                return RemoveExposedInternalParameters(inContactID, UUID, inParametersMask);
+                return RemoveExposedInternalParameters(inActorID, UUID, inParametersMask);
             }
 
             return false;
         }
 
-        public unsafe static bool GetVssInternalParameterValue(UInt64 inContactID, string targetObjectLabel, UInt64 parameterId, out float outValue)
+        public unsafe static bool GetVssInternalParameterValue(UInt64 inActorID, string targetObjectLabel, UInt64 parameterId, out float outValue)
         {
             outValue = -1;
             string UUID = GetGUIDFromLabel(targetObjectLabel);
             if (!string.IsNullOrEmpty(UUID))
             {
                 float _outValue = outValue;
-                bool bRet = GetExposedInternalParameterValue(inContactID, UUID, parameterId, (IntPtr)(&_outValue));
+                bool bRet = GetExposedInternalParameterValue(inActorID, UUID, parameterId, (IntPtr)(&_outValue));
 
                 if (bRet)
                 {
@@ -1142,9 +1142,9 @@ namespace Ixtarex.VSS
         {
             if (!GameApplication.Instance.Args.Headless)
             {
-                s_tcpListnerIdx += 1;
-                s_tcpListenerInstances[s_tcpListnerIdx] = null;
-                return s_tcpListnerIdx;
+                s_tcpListenerIdx += 1;
+                s_tcpListenerInstances[s_tcpListenerIdx] = null;
+                return s_tcpListenerIdx;
             }
             else
             {
@@ -1302,12 +1302,12 @@ namespace Ixtarex.VSS
             {
                 try
                 {
-                    var tempClient = s_tcpClientInstances[tcpClient];
+                    var client = s_tcpClientInstances[tcpClient];
 
-                    byte[] dummy = new byte[readSize];
-                    int numberRead = tempClient.GetStream().Read(dummy, 0, (int)readSize);
+                    byte[] buffer = new byte[readSize];
+                    int numberRead = client.GetStream().Read(buffer, 0, (int)readSize);
 
-                    Marshal.Copy(dummy, 0, outBuffer, numberRead);
+                    Marshal.Copy(buffer, 0, outBuffer, numberRead);
 
                     return numberRead;
                 }
@@ -1333,10 +1333,10 @@ namespace Ixtarex.VSS
             {
                 try
                 {
-                    var tempClient = s_tcpClientInstances[tcpClient];
-                    byte[] dummy = new byte[writeSize];
-                    Marshal.Copy(inBuffer, dummy, 0, (int)writeSize);
-                    tempClient.GetStream().Write(dummy, 0, (int)writeSize);
+                    var client = s_tcpClientInstances[tcpClient];
+                    byte[] buffer = new byte[writeSize];
+                    Marshal.Copy(inBuffer, buffer, 0, (int)writeSize);
+                    client.GetStream().Write(buffer, 0, (int)writeSize);
 
                     return (int)writeSize;
                 }
