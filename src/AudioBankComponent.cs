@@ -30,7 +30,7 @@ namespace Ixtarex.VSS
             }
         }
 
-        private uint m_bankId = 0xFFFFFFFF;
+        private uint m_bankId = k_nInvalidID;
         private const uint k_nInvalidID = 0xFFFFFFFF;
 
         private VssFileSystemListener m_fileSystemChangeListener;

@@ -100,10 +100,10 @@ namespace Ixtarex.VSS
 
         public override void OnActivate()
         {
-            AudioGlobalActorComponent l_local_global_actor = GameObject.GetComponent<AudioGlobalActorComponent>();
-            if (l_local_global_actor != null)
+            AudioGlobalActorComponent l_globalActor = GameObject.GetComponent<AudioGlobalActorComponent>();
+            if (l_globalActor != null)
             {
-                l_local_global_actor.Id = m_globalActorId;
+                l_globalActor.Id = m_globalActorId;
             }
 
             // A debug pause asked for at creation stays until the switch is turned off

@@ -6,7 +6,7 @@ using Ixtarex.Engine;
 
 namespace Ixtarex.VSS
 {
-    [ComponentAttribute("Audio/VSS/AudioState", false)]
+    [Component("Audio/VSS/AudioState", false)]
     [KeepInHeadlessMode(false)]
     internal class AudioStateComponent : Component
     {
@@ -38,18 +38,18 @@ namespace Ixtarex.VSS
             {
                 m_state = value;
                 if (Created && !string.IsNullOrEmpty(m_state) && m_stateSet != null) {
-                    var wiseActor =
+                    var l_actor =
                         GameObject.GetComponent<AudioActorComponent> ();
-                    if (wiseActor != null)
+                    if (l_actor != null)
                     {
-                        wiseActor.SetState(m_stateSet.Label, m_state);
+                        l_actor.SetState(m_stateSet.Label, m_state);
                     } else
                     {
-                        var wiseGlobalActor =
+                        var l_sceneActor =
                             GameObject.World.SceneComponents.AllComponents.OfType<AudioGlobalActorComponent>().FirstOrDefault();
-                        if (wiseGlobalActor != null)
+                        if (l_sceneActor != null)
                         {
-                            wiseGlobalActor.SetState(m_stateSet.Label, m_state);
+                            l_sceneActor.SetState(m_stateSet.Label, m_state);
                         }
                     }
                 }
